@@ -1,0 +1,10 @@
+namespace GoshopClient
+{
+    /// <summary>
+    /// Adds nothing to GoshopSOAPClient; the context goes straight to the base constructor.
+    /// </summary>
+    public class GoshopClient : GoshopSOAPClient
+    {
+        public GoshopClient(Context context) : base(context) {}
+    }
+}
