@@ -1,3 +1,5 @@
+using Broker.BrokerTypes;
+
 namespace GoshopClient
 {
     /// <summary>
