@@ -109,8 +109,11 @@ namespace GoshopClient.Tests
             var port = FreePort();
             using (new ShopServer("127.0.0.1", port, "klucz"))
             {
-                var context = new Context(StorePlatform.GOSHOP, false) { service_url = "http://127.0.0.1:" + port + "/" };
-                context.api_key = "klucz";
+                var context = new Context(StorePlatform.GOSHOP, false)
+                {
+                    service_url = "http://127.0.0.1:" + port + "/",
+                    api_key = "klucz"
+                };
                 using (var client = new GoshopClient(context))
                 {
                     client.Test();
