@@ -1,7 +1,3 @@
-#pragma warning disable 219
-
-#region
-
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Broker;
 using Broker.BrokerTypes;
-
-#endregion
 
 namespace GoshopClient.Config
 {
