@@ -8,30 +8,22 @@ namespace GoshopClient.Config
         public static DialogResult MessageBox(Form owner, string text, string caption = null, MessageBoxIcon icon = MessageBoxIcon.Asterisk,
         MessageBoxButtons buttons = MessageBoxButtons.OK)
         {
-            var res = DialogResult.None;
-
             // A null caption falls back to the owner's title, so owner must not be null then.
             if (caption == null)
             {
                 caption = owner.Text;
             }
 
-            res = System.Windows.Forms.MessageBox.Show(owner, text, caption, buttons, icon);
-
-            return res;
+            return System.Windows.Forms.MessageBox.Show(owner, text, caption, buttons, icon);
         }
 
         public static DialogResult ErrorBox(Form owner, Exception e)
         {
-            var res = DialogResult.OK;
-
             string text = e.Message;
             // The stack trace follows the message on a new line.
             text += "\r\n" + e.StackTrace;
 
-            res = MessageBox(owner, text, "Błąd", MessageBoxIcon.Error, MessageBoxButtons.OK);
-
-            return res;
+            return MessageBox(owner, text, "Błąd", MessageBoxIcon.Error, MessageBoxButtons.OK);
         }
     }
 }
