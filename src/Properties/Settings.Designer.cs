@@ -4,5 +4,5 @@ namespace GoshopClient.Properties {
     internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
         public static Settings Default {get { return defaultInstance; }}
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
-            }
-            }
+    }
+}
